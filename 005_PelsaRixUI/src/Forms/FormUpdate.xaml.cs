@@ -1,0 +1,54 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Windows;
+using MahApps.Metro.Controls;
+using PelsaRix.Data.Controller;
+using System.IO.Compression;
+using PelsaRix.Data.Entity;
+
+namespace PelsaRix.UI.Forms
+{
+    /// <summary>
+    /// Interaction logic for FormUpdate.xaml
+    /// </summary>
+    public partial class FormUpdate : MetroWindow
+    {
+        public string VersionNumber { get; set; }
+        private bool IsProcess { get; set; }
+        public FormUpdate()
+        {
+            InitializeComponent();
+        }
+
+        private void FormUpdate_OnClosing(object sender, CancelEventArgs e)
+        {
+            e.Cancel = IsProcess;
+        }
+
+        private async void FormUpdate_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            IsProcess = true;
+            try
+            {
+                VersionController controller = new VersionController();
+                string file = await controller.DownloadVersion(VersionNumber);
+                if (!File.Exists(file))
+                    return;
+                string flder = file.Replace(".zip", "");
+                if (Directory.Exists(flder))
+                {
+                    Directory.Delete(flder, true);
+                }
+                ZipFile.ExtractToDirectory(file, flder);
+                Process.Start(Path.Combine(flder, $"Mellefen-Powerpoint-Plugin.{VersionNumber}.exe"));
+            }
+            finally
+            {
+                IsProcess = false;
+            }
+            this.Hide();
+        }
+    }
+}

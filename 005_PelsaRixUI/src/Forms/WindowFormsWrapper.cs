@@ -1,0 +1,23 @@
+using System;
+using System.Diagnostics;
+using WinForm = System.Windows.Forms;
+
+namespace PelsaRix.UI.Forms
+{
+    public class WindowFormsWrapper : WinForm.IWin32Window
+    {
+        private IntPtr handle;
+
+        public WindowFormsWrapper(IntPtr handle)
+        {
+            this.handle = handle;
+        }               
+        public IntPtr Handle
+        {
+            get
+            {
+                return Process.GetCurrentProcess().MainWindowHandle;
+            }
+        }
+    }
+}
