@@ -28,5 +28,17 @@ namespace PelsaRix.Log
         public static string DatabasePath => PluginFolder + "\\Settings.dat";
 
         public static string AppName => "Mellefen";
+
+        /// <summary>
+        /// The service address to request: with the environment variable PELSARIX_SERVER set (for
+        /// example http://127.0.0.1:5080), the same path on that server; unset, the address as
+        /// written.
+        /// </summary>
+        public static string ServerUrl(string url)
+        {
+            var server = Environment.GetEnvironmentVariable("PELSARIX_SERVER");
+            if (string.IsNullOrEmpty(server)) return url;
+            return server.TrimEnd('/') + new Uri(url.Trim()).PathAndQuery;
+        }
     }
 }

@@ -258,5 +258,20 @@ namespace PelsaRix
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group2;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group3;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group4;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnLogin;
+        internal Microsoft.Office.Tools.Ribbon.RibbonMenu LoginUser;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSubscription;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnEditProfile;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnLogout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnShow;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnTheme;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnSmartDiagrams;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnIcons;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnVectors;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnAbout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSupport;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnRequest;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUpgrade;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnUpdate;
     }
 }

@@ -219,7 +219,7 @@ namespace PelsaRix
         {
             try
             {
-                MenuModuleClick(btnShow, ModelType.Templates, "Insert Template");
+                MenuModuleClick(btnShow, ModelType.Template, "Insert Template");
             }
             catch (Exception ex)
             {
@@ -231,7 +231,7 @@ namespace PelsaRix
         {
             try
             {
-                MenuModuleClick(btnIcons, ModelType.Icons, "Insert Icons");
+                MenuModuleClick(btnIcons, ModelType.Icon, "Insert Icons");
             }
             catch (Exception ex)
             {
@@ -243,7 +243,7 @@ namespace PelsaRix
         {
             try
             {
-                MenuModuleClick(btnVectors, ModelType.Elements, "Insert Vector");
+                MenuModuleClick(btnVectors, ModelType.Vector, "Insert Vector");
             }
             catch (Exception ex)
             {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using PelsaRix.Data.Entity;
-using PelsaRix.Data.UI;
 using PelsaRix.Log;
 using System;
 using System.Collections.Generic;

@@ -146,7 +146,7 @@ namespace PelsaRix.UI.Controls
                 if (item != null)
                 {
                     var info = await OptionController.GetSettings();
-                    if (await Option.IsExceed(ModelType.All))
+                    if (await Option.IsExceed(ModelType.Theme))
                     {
                         var frm = new FormExceedLimit();
                         var helper = new WindowInteropHelper(frm);
@@ -155,7 +155,7 @@ namespace PelsaRix.UI.Controls
                         frm.ShowDialog();
                         return;
                     }
-                    if (await Option.IsExceed(ModelType.All))
+                    if (await Option.IsExceed(ModelType.Theme))
                     {
                         ShowMessage(Option.ExceedType + " Limit exceeded!");
                         return;
@@ -410,7 +410,7 @@ namespace PelsaRix.UI.Controls
                 // index 2 at 4 per page starts at item 8, and Take returns fewer items on the last
                 // page.
                 int iterator = PageIndex * PageItemCount;
-                var elements = MainList.Skip(iterator).Take(PageItemCount).Select(c=>new EntityView(c,ModelType.All));
+                var elements = MainList.Skip(iterator).Take(PageItemCount).Select(c=>new EntityView(c,ModelType.Theme));
                 // The collection is refilled in place because the ListBox stays bound to this one
                 // instance from the constructor.
                 IconList.Clear();

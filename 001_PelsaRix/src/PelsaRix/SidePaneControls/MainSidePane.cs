@@ -1,6 +1,9 @@
 namespace PelsaRix.SidePaneControls
 {
+    using PelsaRix.Data.Entity;
     using PelsaRix.Helper;
+    using PelsaRix.UI.Controls;
+    using PelsaRix.UI.Forms;
     using System.Windows.Forms;
     using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
@@ -27,9 +30,35 @@ namespace PelsaRix.SidePaneControls
                 this.panelUpdate.Visible = false;
         }
 
+        /// <summary>
+        /// Shows the library control of the module, given the host's Application.
+        /// </summary>
+        public void SwitchControl(ModelType module)
+        {
+            switch (module)
+            {
+                case ModelType.Template:
+                    elementHost1.Child = new UserControlTemplate(Application);
+                    break;
+                case ModelType.Icon:
+                    elementHost1.Child = new UserControlIcons(Application);
+                    break;
+                case ModelType.Vector:
+                    elementHost1.Child = new UserControlVector(Application);
+                    break;
+                case ModelType.Theme:
+                    elementHost1.Child = new UserControlTheme(Application);
+                    break;
+            }
+        }
+
+        // Runs the update as the ribbon's Update button does.
         private void LnUpdate_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string pageUrl = LnUpdate.Tag?.ToString() ?? "";
+            FormUpdate frm = new FormUpdate();
+            frm.VersionNumber = PelsaRix.Globals.ThisAddIn.VersionNumber;
+            frm.ShowDialog();
+            frm.Close();
         }
 
         protected override void Dispose(bool disposing)
