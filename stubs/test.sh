@@ -1,8 +1,7 @@
 #!/usr/bin/env bash
-# The README's test command: builds the solution and runs the tests under Mono.
+# The README's test command: builds the solution, then runs the tests under Mono with the
+# stand-ins up.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-dotnet build PelsaRix.sln
-export MONO_IOMAP=all
-export XDG_CONFIG_HOME="$(mktemp -d)"
-dotnet test tests/PelsaRix.Tests --no-build
+dotnet build PelsaRix.sln -nologo -v q
+bash stubs/standins.sh dotnet test tests/PelsaRix.Tests --no-build

@@ -64,7 +64,7 @@ namespace PelsaRix.Data.Controller
                 using (var webClient = new WebClient())
                 {
                     
-                    await webClient.DownloadFileTaskAsync(new Uri(link), imagePath);
+                    await webClient.DownloadFileTaskAsync(new Uri(Log.ApplicationSettings.ServerUrl(link)), imagePath);
                 }
                 return imagePath;
             }
