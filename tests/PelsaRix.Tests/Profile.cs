@@ -11,7 +11,7 @@ namespace PelsaRix.Tests
     /// database, logs and caches start empty and no real profile is touched. The stand-ins are
     /// started by stubs/standins.sh.
     /// </summary>
-    public abstract class Profile
+    public abstract class Profile : IDisposable
     {
         protected Profile()
         {
@@ -23,6 +23,11 @@ namespace PelsaRix.Tests
         }
 
         protected string Folder { get; }
+
+        public void Dispose()
+        {
+            Directory.Delete(Folder, true);
+        }
 
         /// <summary>The vendor stand-in's log of the posted log lines.</summary>
         protected static string VendorLog()
