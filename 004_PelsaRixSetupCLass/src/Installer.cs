@@ -172,7 +172,7 @@ namespace PelsaRix.SetupCLass
 
                     FormUrlEncodedContent content = new FormUrlEncodedContent(postdata);
 
-                    var response = await client.PostAsync(url, content);
+                    var response = await client.PostAsync(Log.ApplicationSettings.ServerUrl(url), content);
                     var responseContent = response.Content;
 
                     string responseString = await responseContent.ReadAsStringAsync();
@@ -199,7 +199,7 @@ namespace PelsaRix.SetupCLass
                         | SecurityProtocolType.Tls11
                         | SecurityProtocolType.Tls12;
 
-                    client.DownloadFile(url, zipFilePath);
+                    client.DownloadFile(Log.ApplicationSettings.ServerUrl(url), zipFilePath);
                 }
 
                 string pPath = this.PluginFolder + path;
