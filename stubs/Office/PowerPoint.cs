@@ -7,13 +7,13 @@ namespace Microsoft.Office.Core
 {
     public enum MsoTriState
     {
-        msoTrue = -1,
-        msoFalse = 0
+        msoFalse,
+        msoTrue
     }
 
     public class CommandBars
     {
-        public void ExecuteMso(string idMso)
+        public void ExecuteMso(string command)
         {
         }
     }
@@ -23,8 +23,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public enum PpSelectionType
     {
-        ppSelectionNone = 0,
-        ppSelectionShapes = 2
+        ppSelectionNone,
+        ppSelectionShapes
     }
 
     public class Application
@@ -72,12 +72,12 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class Presentations
     {
-        public Presentation Open(string FileName, MsoTriState ReadOnly, MsoTriState Untitled, MsoTriState WithWindow)
+        public Presentation Open(string file, MsoTriState readOnly, MsoTriState untitled, MsoTriState withWindow)
         {
             return new Presentation();
         }
 
-        public Presentation Add(MsoTriState WithWindow)
+        public Presentation Add(MsoTriState withWindow)
         {
             return new Presentation();
         }
@@ -106,20 +106,20 @@ namespace Microsoft.Office.Interop.PowerPoint
         public int Count => items.Count;
         public Slide this[int index] => items[index - 1];
 
-        public int InsertFromFile(string FileName, int Index, int SlideStart, int SlideEnd)
+        public int InsertFromFile(string file, int index, int first, int last)
         {
             return 0;
         }
 
-        public SlideRange Range(int[] Index)
+        public SlideRange Range(int[] indexes)
         {
             return new SlideRange();
         }
 
-        public Slide AddSlide(int Index, CustomLayout pCustomLayout)
+        public Slide AddSlide(int index, CustomLayout layout)
         {
             var slide = new Slide();
-            items.Insert(Index - 1, slide);
+            items.Insert(index - 1, slide);
             return slide;
         }
     }
@@ -164,9 +164,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public int Count => items.Count;
         public Shape this[int index] => items[index - 1];
 
-        public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width, float Height)
+        public Shape AddPicture(string file, MsoTriState link, MsoTriState save, float left, float top, float width, float height)
         {
-            var shape = new Shape { Left = Left, Top = Top, Width = Width, Height = Height };
+            var shape = new Shape { Left = left, Top = top, Width = width, Height = height };
             items.Add(shape);
             return shape;
         }
