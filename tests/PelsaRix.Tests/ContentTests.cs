@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using PelsaRix.Data.Controller;
@@ -19,6 +21,7 @@ namespace PelsaRix.Tests
 
             Assert.Equal(new[] { "Arrows", "People" }, icons.Select(c => c.Name));
             Assert.All(icons, c => Assert.Equal("Icon", c.ModelType));
+            Assert.Equal(8, (await controller.GetLocal()).Count);
         }
 
         [Fact]
@@ -27,6 +30,19 @@ namespace PelsaRix.Tests
             var names = await new CategoryController().GetCategoires();
 
             Assert.Equal(new[] { "Arrows", "Business", "Classic", "Education", "Modern", "Nature", "People", "Shapes" }, names);
+        }
+
+        [Fact]
+        public async Task CachedCategoryNamesAreRefreshedAfterADayAndKeptOffline()
+        {
+            var path = Path.Combine(Option.TempFolder, "Categories.json");
+            File.WriteAllText(path, "{\"Categories\":[\"Old\"]}");
+            Assert.Equal(new[] { "Old" }, await new CategoryController().GetCategoires());
+
+            File.SetLastWriteTime(path, DateTime.Now.AddDays(-2));
+            await WithBrokenS3(async () => Assert.Equal(new[] { "Old" }, await new CategoryController().GetCategoires()));
+
+            Assert.Equal(8, (await new CategoryController().GetCategoires()).Count);
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using PelsaRix.Data.Controller;
 using PelsaRix.Data.Entity;
+using PelsaRix.Log;
 using Xunit;
 
 namespace PelsaRix.Tests
@@ -19,6 +21,7 @@ namespace PelsaRix.Tests
                 SubscriptionDate = new DateTime(2030, 1, 31), LastUpdateDate = new DateTime(2026, 2, 3)
             };
             Assert.True(await option.Save(user));
+            Assert.DoesNotContain("secret", File.ReadAllText(ApplicationSettings.DatabasePath));
 
             var stored = await option.GetSettings();
             Assert.Equal(7, stored.Id);

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using PelsaRix.Data.Controller;
 
 namespace PelsaRix.Tests
@@ -34,6 +38,38 @@ namespace PelsaRix.Tests
         {
             var path = Environment.GetEnvironmentVariable("VENDOR_LOG");
             return File.Exists(path) ? File.ReadAllText(path) : "";
+        }
+
+        /// <summary>
+        /// Runs the body with the AWS SDK pointed at an S3 endpoint whose one download breaks off
+        /// partway, as a dropped connection does.
+        /// </summary>
+        protected static async Task WithBrokenS3(Func<Task> body)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _ = Task.Run(async () =>
+            {
+                using (var client = await listener.AcceptTcpClientAsync())
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream);
+                    while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
+                    var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100\r\n\r\nonly a part");
+                    await stream.WriteAsync(reply, 0, reply.Length);
+                }
+            });
+            var standin = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+            try
+            {
+                await body();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", standin);
+                listener.Stop();
+            }
         }
 
         /// <summary>Gives the account a subscription at the vendor stand-in.</summary>

@@ -75,6 +75,17 @@ namespace PelsaRix.Tests
         }
 
         [Fact]
+        public async Task BrokenDownloadLeavesNoCachedFile()
+        {
+            var factory = new AmazonFactory();
+
+            await WithBrokenS3(async () => Assert.Null(await factory.GetResource("mellefen/vectors", "leaf.pptx", null, Folder)));
+
+            Assert.NotNull(factory.Error);
+            Assert.False(File.Exists(Path.Combine(Folder, "leaf.pptx")));
+        }
+
+        [Fact]
         public async Task MissingS3KeySetsError()
         {
             var factory = new AmazonFactory();

@@ -17,8 +17,7 @@ namespace PelsaRix.Data.Controller
 
         /// <summary>
         /// Returns the local path, or null on failure with Error set. The S3 request is made even
-        /// when the file already exists locally; an existing file is kept and the download is
-        /// neither written nor logged.
+        /// when the file already exists locally, and the download replaces it.
         /// </summary>
         public async Task<string> GetFileFromAmazon(string name, string username, string tempFolder = null)
         {
@@ -35,17 +34,16 @@ namespace PelsaRix.Data.Controller
                         // key is used as the file name.
                         if (string.IsNullOrEmpty(tempFolder)) tempFolder = Option.TempFolder;
                         string dest = Path.Combine(tempFolder, name);
-                        if (!File.Exists(dest))
-                        {
-                            //Writing from stream
-                            await response.WriteResponseStreamToFileAsync(dest, false, System.Threading.CancellationToken.None);
+                        //Writing from stream; the file replaces dest only once it is complete
+                        await response.WriteResponseStreamToFileAsync(dest + ".part", false, System.Threading.CancellationToken.None);
+                        File.Delete(dest);
+                        File.Move(dest + ".part", dest);
 
-                            LogController controller = new LogController();
-                            // Downloads are logged only for a named user; null or empty usernames
-                            // skip logging.
-                            if(!string.IsNullOrEmpty(username))
-                                await controller.WriteDownloadFile(username, name);
-                        }
+                        LogController controller = new LogController();
+                        // Downloads are logged only for a named user; null or empty usernames
+                        // skip logging.
+                        if(!string.IsNullOrEmpty(username))
+                            await controller.WriteDownloadFile(username, name);
                        return dest;
                     }
                 }
@@ -77,8 +75,10 @@ namespace PelsaRix.Data.Controller
                         using (GetObjectResponse response = await client.GetObjectAsync(request))
                         {
 
-                            //Writing from stream
-                            await response.WriteResponseStreamToFileAsync(dest, false, System.Threading.CancellationToken.None);
+                            //Writing from stream; the file takes its name only once it is complete,
+                            //so a failed download leaves no file that a later call takes as cached
+                            await response.WriteResponseStreamToFileAsync(dest + ".part", false, System.Threading.CancellationToken.None);
+                            File.Move(dest + ".part", dest);
 
                             LogController controller = new LogController();
                             if (!string.IsNullOrEmpty(username))

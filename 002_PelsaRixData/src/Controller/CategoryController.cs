@@ -14,20 +14,20 @@ namespace PelsaRix.Data.Controller
         private string FileName { get { return "Categories.json"; } }
 
         /// <summary>
-        /// Downloads Categories.json when it is absent, and also when its last write is within the
-        /// past 24 hours. Returns the names sorted ordinally by OrderBy.
+        /// Downloads Categories.json when it is absent or its last write is more than 24 hours old.
+        /// Returns the names sorted ordinally by OrderBy.
         /// </summary>
         public async Task<List<string>> GetCategoires()
         {
             var path = Path.Combine(Option.TempFolder, FileName);
             FileInfo fileinfo = null;
             if (File.Exists(path)) fileinfo = new FileInfo(path);
-            if(fileinfo == null || fileinfo.LastWriteTime.AddHours(24) >= DateTime.Now)
+            if(fileinfo == null || fileinfo.LastWriteTime.AddHours(24) < DateTime.Now)
             {
                 AmazonFactory factory = new AmazonFactory();
-                // If the download fails the path becomes null, and ReadAllText then throws;
+                // If the download fails the cached file is read; with none, ReadAllText throws and
                 // nothing here catches it.
-                path = await factory.GetFileFromAmazon(FileName,null,null);
+                path = await factory.GetFileFromAmazon(FileName,null,null) ?? path;
             }
             var json = System.IO.File.ReadAllText(path);
 
@@ -96,10 +96,9 @@ FROM tblCategory
 where CategoryType=@CategoryType or @CategoryType is null
 ORDER BY Name;";
                 var command = new SQLiteCommand(query);
-                // With no type, @CategoryType is never bound, so the "is null" branch in the query
+                // With no type, @CategoryType is bound to null, so the "is null" branch in the query
                 // returns every row.
-                if (!string.IsNullOrEmpty(categoryType))
-                    command.Parameters.AddWithValue("@CategoryType", categoryType);
+                command.Parameters.AddWithValue("@CategoryType", string.IsNullOrEmpty(categoryType) ? (object)DBNull.Value : categoryType);
                 var tbl = await DB.GetTable(command);
                 if (tbl.Rows.Count > 0)
                 {

@@ -72,6 +72,12 @@ namespace PelsaRix.Data.Controller
                 parma.Add(sqlEntity);
 
 
+                // Its old map rows go first, so a category dropped on the service is dropped here.
+                sqlEntity = new DbEntity();
+                sqlEntity.Sql = "DELETE FROM [tblIconsMap] WHERE IconId=@EntityId;";
+                sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@EntityId", entity.Id));
+                parma.Add(sqlEntity);
+
                 foreach (var categoryId in entity.CategoryId.Split(','))
                 {
                     sqlEntity = new DbEntity();

@@ -5,6 +5,8 @@ using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 using PelsaRix.Data.Entity;
 using PelsaRix.Log;
@@ -28,6 +30,26 @@ namespace PelsaRix.Data.Controller
         private static string KeySubscriptionId { get { return "SubscriptionId"; } }
         private static string KeySubscriptionDate { get { return "SubscriptionDate"; } }
         private static string KeyLastUpdateDate { get { return "LastUpdateDate"; } }
+
+        // The password is stored encrypted for the current user (DPAPI), never as plain text.
+        private static string Protect(string password)
+        {
+            if (password == null) return null;
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser));
+        }
+
+        // A value stored before encryption, or for another user, reads back as no password.
+        private static string Unprotect(string stored)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
 
         public async Task<TblUser> GetSettings()
         {
@@ -58,7 +80,7 @@ namespace PelsaRix.Data.Controller
                     if (list.ContainsKey(KeyLoginName))
                         entity.LoginName = (list[KeyLoginName]);
                     if (list.ContainsKey(KeyPassword))
-                        entity.Password = (list[KeyPassword]);
+                        entity.Password = Unprotect(list[KeyPassword]);
                     if (list.ContainsKey(KeySubscriptionId))
                     {
                         int t;
@@ -131,7 +153,7 @@ namespace PelsaRix.Data.Controller
                 query = "insert or replace into tblConfigs ([Key],[Value]) values  (@Key,@Value);";
                 command = new SQLiteCommand(query);
                 command.Parameters.AddWithValue("@Key", KeyPassword);
-                command.Parameters.AddWithValue("@Value", entity.Password);
+                command.Parameters.AddWithValue("@Value", Protect(entity.Password));
                 result &= await new DB().ExecuteNonQuery(command);
 
                 query = "insert or replace into tblConfigs ([Key],[Value]) values  (@Key,@Value);";

@@ -85,6 +85,12 @@ namespace PelsaRix.Data.Controller
                 insertList.Add(sqlEntity);
 
 
+                // Its old map rows go first, so a category dropped on the service is dropped here.
+                sqlEntity = new DbEntity();
+                sqlEntity.Sql = "DELETE FROM [tblTemplatesMap] WHERE TemplateId=@EntityId;";
+                sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@EntityId", entity.Id));
+                insertList.Add(sqlEntity);
+
                 // CategoryId is comma-separated, for example "2,5" gives two map rows. A null
                 // value throws and aborts the whole save.
                 var categories = entity.CategoryId.Split(',');

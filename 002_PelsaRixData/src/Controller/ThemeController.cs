@@ -86,6 +86,12 @@ namespace PelsaRix.Data.Controller
                 insertList.Add(sqlEntity);
 
 
+                // Its old map rows go first, so a category dropped on the service is dropped here.
+                sqlEntity = new DbEntity();
+                sqlEntity.Sql = "DELETE FROM [tblThemesMap] WHERE ThemeId=@EntityId;";
+                sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@EntityId", entity.Id));
+                insertList.Add(sqlEntity);
+
                 // CategoryId arrives as a comma-separated list, for example "3,7" gives two map
                 // rows. A null CategoryId throws here and aborts the whole save.
                 var categories = entity.CategoryId.Split(',');
