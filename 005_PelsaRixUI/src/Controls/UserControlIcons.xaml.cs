@@ -244,6 +244,8 @@ namespace PelsaRix.UI.Controls
 
                                 Marshal.ReleaseComObject(shape);
                             }
+                            Marshal.ReleaseComObject(prs);
+                            Marshal.ReleaseComObject(slide);
                         }
                         else
                         {
@@ -441,10 +443,8 @@ namespace PelsaRix.UI.Controls
                 // change, reloads the page from MainList.
                 var a = (w - 10)/5;
                 var b = (h - 5)/a;
-                // If the list has no height yet or is too small for a row, PageItemCount is 0 and
-                // the division gives Infinity. Casting that to int does not produce a usable page
-                // count.
-                PageItemCount = (int) b*5;
+                // A list with no height yet or too small for a row still shows one row.
+                PageItemCount = Math.Max(1, (int) b)*5;
                 PageCount = (int) Math.Ceiling((double) MainList.Count/PageItemCount);
 
                 PageBtnPrev.IsEnabled = PageBtnFirst.IsEnabled = false;

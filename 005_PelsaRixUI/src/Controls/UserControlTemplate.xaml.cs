@@ -338,20 +338,26 @@ namespace PelsaRix.UI.Controls
                         // The file is opened read-only, untitled and without a window, so the user
                         // does not see it open and it cannot be saved over the cached copy.
                         Presentation ppmp = Application.Presentations.Open(file, MsoTriState.msoTrue, MsoTriState.msoTrue, MsoTriState.msoFalse);
-                        List<int> rangeList = new List<int>();
-                        for (int i = 0; i < ppmp.Slides.Count; i++)
+                        try
                         {
-                            rangeList.Add(i + 1);
+                            List<int> rangeList = new List<int>();
+                            for (int i = 0; i < ppmp.Slides.Count; i++)
+                            {
+                                rangeList.Add(i + 1);
+                            }
+                            // An empty file returns here before Copy; the presentation opened above
+                            // is closed either way.
+                            if (rangeList.Count == 0) return;
+                            ppmp.Slides.Range(rangeList.ToArray()).Copy();
+                            // This pastes from the clipboard into the current view using the source
+                            // formatting, which needs the Copy just before it to have succeeded.
+                            // Anything already on the clipboard is overwritten.
+                            Application.CommandBars.ExecuteMso("PasteSourceFormatting");
                         }
-                        // An empty file returns here before Copy, and the presentation opened
-                        // above is then not closed.
-                        if (rangeList.Count == 0) return;
-                        ppmp.Slides.Range(rangeList.ToArray()).Copy();
-                        // This pastes from the clipboard into the current view using the source
-                        // formatting, which needs the Copy just before it to have succeeded.
-                        // Anything already on the clipboard is overwritten.
-                        Application.CommandBars.ExecuteMso("PasteSourceFormatting");
-                        ppmp.Close();
+                        finally
+                        {
+                            ppmp.Close();
+                        }
                         LimitController lController = new LimitController();
                         await lController.InsertLocal("Template");
                     }
@@ -456,9 +462,8 @@ namespace PelsaRix.UI.Controls
                 // for margins. The item count is the number of such rows, not rows times two. For
                 // example, a 210x600 list gives a size of 100 and 6 items per page.
                 double lineCount = height / itemSize;
-                PageItemCount = (int)lineCount;
-                // PageItemCount can be 0 when the list is shorter than one item; then the division
-                // gives infinity or NaN, and the cast to int yields an undefined page count.
+                // A list shorter than one item still shows one item a page.
+                PageItemCount = Math.Max(1, (int)lineCount);
                 PageCount = (int)Math.Ceiling((double)MainList.Count / (double)PageItemCount);
                 PageBtnPrev.IsEnabled = PageBtnFirst.IsEnabled = false;
                 // With only one page, or none, every paging button stays disabled.

@@ -179,34 +179,40 @@ namespace PelsaRix.UI.Controls
                     if (file != null)
                     {
                             ppmp= Application.Presentations.Open(file, MsoTriState.msoTrue, MsoTriState.msoTrue, MsoTriState.msoFalse);
-                            newPresentation = Application.Presentations.Add(MsoTriState.msoTrue);
-                            // This activates the newest window, the one for the presentation just
-                            // added, so the ExecuteMso paste below lands in that presentation and
-                            // not in whichever one was active before.
-                            Application.Windows[Application.Windows.Count].Activate();
-                            // The new presentation takes the source's slide size before the paste,
-                            // so pasted slides keep the theme's aspect ratio.
-                            newPresentation.PageSetup.SlideHeight = ppmp.PageSetup.SlideHeight;
-                            newPresentation.PageSetup.SlideWidth = ppmp.PageSetup.SlideWidth;
-                            // A placeholder slide gives the paste a position in the empty
-                            // presentation. It is deleted once the copied slides are in.
-                            pptLayout = newPresentation.SlideMaster.CustomLayouts[1];
-                            slide1 = newPresentation.Slides.AddSlide(1, pptLayout);
-                            var rangeList = new List<int>();
-                            // PowerPoint slide indexes are 1-based, so the range is 1..Count. For
-                            // example, 3 slides give {1, 2, 3}.
-                            for (int i = 0; i < ppmp.Slides.Count; i++)
+                            try
                             {
-                                rangeList.Add(i + 1);
+                                newPresentation = Application.Presentations.Add(MsoTriState.msoTrue);
+                                // This activates the newest window, the one for the presentation just
+                                // added, so the ExecuteMso paste below lands in that presentation and
+                                // not in whichever one was active before.
+                                Application.Windows[Application.Windows.Count].Activate();
+                                // The new presentation takes the source's slide size before the paste,
+                                // so pasted slides keep the theme's aspect ratio.
+                                newPresentation.PageSetup.SlideHeight = ppmp.PageSetup.SlideHeight;
+                                newPresentation.PageSetup.SlideWidth = ppmp.PageSetup.SlideWidth;
+                                // A placeholder slide gives the paste a position in the empty
+                                // presentation. It is deleted once the copied slides are in.
+                                pptLayout = newPresentation.SlideMaster.CustomLayouts[1];
+                                slide1 = newPresentation.Slides.AddSlide(1, pptLayout);
+                                var rangeList = new List<int>();
+                                // PowerPoint slide indexes are 1-based, so the range is 1..Count. For
+                                // example, 3 slides give {1, 2, 3}.
+                                for (int i = 0; i < ppmp.Slides.Count; i++)
+                                {
+                                    rangeList.Add(i + 1);
+                                }
+                                if (rangeList.Count == 0) return;
+                                ppmp.Slides.Range(rangeList.ToArray()).Copy();
+                                // The ribbon paste command keeps each slide's source theme and
+                                // formatting, which a plain Slides.Paste would not guarantee.
+                                Application.CommandBars.ExecuteMso("PasteSourceFormatting");
                             }
-                            if (rangeList.Count == 0) return;
-                            ppmp.Slides.Range(rangeList.ToArray()).Copy();
-                            // The ribbon paste command keeps each slide's source theme and
-                            // formatting, which a plain Slides.Paste would not guarantee.
-                            Application.CommandBars.ExecuteMso("PasteSourceFormatting");
-                            // The source is closed only after the paste, because the copied range
-                            // refers to it.
-                            ppmp.Close();
+                            finally
+                            {
+                                // The source is closed only after the paste, because the copied
+                                // range refers to it, and also when the copy or paste fails.
+                                ppmp.Close();
+                            }
                             if (newPresentation.Slides.Count > 0)
                             {
                                 // The placeholder slide is selected before it is deleted.
@@ -390,9 +396,9 @@ namespace PelsaRix.UI.Controls
                 // width of 210 gives an item width of 100.
                 double ItemWidth = (w - 10) / 2;
                 double ItemHeight = h / ItemWidth;
-                // Items per page is the list height divided by the item width, truncated. For
-                // example, a height of 450 with an item width of 100 gives 4.
-                PageItemCount = (int)ItemHeight;
+                // Items per page is the list height divided by the item width, truncated, and at
+                // least 1. For example, a height of 450 with an item width of 100 gives 4.
+                PageItemCount = Math.Max(1, (int)ItemHeight);
                 // The page count rounds up so that a partial last page still counts. For example,
                 // 10 themes at 4 per page give 3 pages.
                 PageCount = (int)Math.Ceiling((double)MainList.Count / PageItemCount);

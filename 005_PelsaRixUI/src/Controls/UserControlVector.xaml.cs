@@ -186,23 +186,29 @@ namespace PelsaRix.UI.Controls
 
                         // The graphic is expected to be the first shape on the first slide of the
                         // downloaded file.
-                        var sslide = ppmp.Slides[1];
-                        sslide.Shapes[1].Copy();
+                        try
+                        {
+                            var sslide = ppmp.Slides[1];
+                            sslide.Shapes[1].Copy();
 
-                        var slide = (Slide)Application.ActiveWindow.View.Slide;
-                        slide.Shapes.Paste();
-                        // After Paste the new shape is the last in the collection, which is how it
-                        // is found for renaming.
-                        var shape = slide.Shapes[slide.Shapes.Count];
-                        // The file-time suffix gives each inserted shape a distinct name.
-                        shape.Name = $"Mellefen_Vector_{DateTime.Now.ToFileTime()}";
+                            var slide = (Slide)Application.ActiveWindow.View.Slide;
+                            slide.Shapes.Paste();
+                            // After Paste the new shape is the last in the collection, which is how it
+                            // is found for renaming.
+                            var shape = slide.Shapes[slide.Shapes.Count];
+                            // The file-time suffix gives each inserted shape a distinct name.
+                            shape.Name = $"Mellefen_Vector_{DateTime.Now.ToFileTime()}";
 
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(shape);
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(slide);
-
-                        // The source presentation is closed only after the paste, because closing
-                        // it earlier would lose the copied shape.
-                        ppmp.Close();
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(shape);
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(slide);
+                        }
+                        finally
+                        {
+                            // The source presentation is closed only after the paste, because
+                            // closing it earlier would lose the copied shape, and also when the copy
+                            // or paste fails.
+                            ppmp.Close();
+                        }
 
                         LimitController lController = new LimitController();
                         // Usage is recorded only after a paste has actually run, not when the file
@@ -381,10 +387,10 @@ namespace PelsaRix.UI.Controls
 
                 // The list is laid out as two columns of square items, with 10 units of margin
                 // removed from the width. For example, at 210 wide by 500 high the item width is
-                // 100 and PageItemCount is 500 / 100 = 5.
+                // 100 and PageItemCount is 500 / 100 = 5; a shorter list still shows one item.
                 double count = listHeight / itemWidth;
 
-                PageItemCount = (int)count;
+                PageItemCount = Math.Max(1, (int)count);
 
                 // The page count is rounded up so a partial last page still counts. For example,
                 // 23 items at 5 per page gives 5 pages.

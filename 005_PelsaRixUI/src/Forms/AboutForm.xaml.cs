@@ -3,6 +3,7 @@ using PelsaRix.Data;
 using PelsaRix.Data.Controller;
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -18,8 +19,9 @@ namespace PelsaRix.UI.Forms
             InitializeComponent();
             try
             {
-                // Removes every ".0", so "2.0.0" shows as "2". Any failure leaves the label blank.
-                lblVersion.Content = "Current Version : " + Log.ApplicationSettings.PlguinVersion.Replace(".0", "");
+                // Removes the trailing ".0" parts, so "2.0.0" shows as "2" and "1.0.5.0" as "1.0.5".
+                // Any failure leaves the label blank.
+                lblVersion.Content = "Current Version : " + Regex.Replace(Log.ApplicationSettings.PlguinVersion, @"(\.0)+$", "");
             }
             catch (Exception)
             {

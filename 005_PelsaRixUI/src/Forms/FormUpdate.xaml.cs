@@ -44,6 +44,10 @@ namespace PelsaRix.UI.Forms
                 ZipFile.ExtractToDirectory(file, flder);
                 Process.Start(Path.Combine(flder, $"Mellefen-Powerpoint-Plugin.{VersionNumber}.exe"));
             }
+            catch (Exception ex)
+            {
+                Log.Log.Error(ex, "FormUpdate_OnLoaded");
+            }
             finally
             {
                 IsProcess = false;

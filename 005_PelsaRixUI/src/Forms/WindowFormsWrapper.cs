@@ -16,7 +16,7 @@ namespace PelsaRix.UI.Forms
         {
             get
             {
-                return Process.GetCurrentProcess().MainWindowHandle;
+                return handle;
             }
         }
     }
