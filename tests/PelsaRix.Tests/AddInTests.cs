@@ -58,7 +58,7 @@ namespace PelsaRix.Tests
         }
 
         [Fact]
-        public void OtherServerVersionShowsUpdate()
+        public void NewerServerVersionShowsUpdate()
         {
             addIn.Start();
 

@@ -43,7 +43,7 @@ namespace PelsaRix.Helper
         }
 
         /// <summary>
-        /// Check current version with version from the server 
+        /// Check current version with version from the server: true only when the server's is newer
         /// </summary>
         public async Task<bool> HasNewVersion()
         {
@@ -54,11 +54,10 @@ namespace PelsaRix.Helper
 
             if (System.Version.TryParse(latestVersion, out serverVersion))
             {
-                if (CurrentVersion == serverVersion)
-                    return false;
+                return serverVersion.CompareTo(CurrentVersion) > 0;
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
