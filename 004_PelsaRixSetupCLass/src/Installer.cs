@@ -217,6 +217,7 @@ namespace PelsaRix.SetupCLass
                         entry.ExtractToFile(pFilePath, true);
                     }
                 }
+                File.Delete(zipFilePath);
             }
             catch (Exception)
             {
