@@ -1,5 +1,3 @@
-using Amazon.Runtime.Internal;
-using Microsoft.Win32;
 using PelsaRix.Data.Entity;
 using System;
 using System.Collections.Generic;
@@ -20,7 +18,7 @@ namespace PelsaRix.Data.Controller
             Entity.Account account = null;
             try
             {
-                List<KeyValuePair<string, string>> postdata = new AutoConstructedList<KeyValuePair<string, string>>();
+                List<KeyValuePair<string, string>> postdata = new List<KeyValuePair<string, string>>();
                 postdata.Add(new KeyValuePair<string, string>("_method", "by-login-pass"));
                 postdata.Add(new KeyValuePair<string, string>("login", username));
                 postdata.Add(new KeyValuePair<string, string>("pass", password));

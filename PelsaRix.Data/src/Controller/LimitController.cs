@@ -215,7 +215,7 @@ namespace PelsaRix.Data.Controller
             }
             catch (Exception e)
             {
-                Log.Log.Error(e, "LimitController.Get()");
+                Log.Log.Error(e, "LimitController.GetExceed()");
             }
 
             return result;
@@ -253,7 +253,7 @@ namespace PelsaRix.Data.Controller
             }
             catch (Exception e)
             {
-                Log.Log.Error(e, "LimitController.Get()");
+                Log.Log.Error(e, "LimitController.GetExceedLocal()");
             }
 
             return result;
@@ -301,7 +301,7 @@ namespace PelsaRix.Data.Controller
             }
             catch (Exception e)
             {
-                Log.Log.Error(e, "LimitController.Get()");
+                Log.Log.Error(e, "LimitController.DownloadExceedImage()");
                 // Removes a part-written file so a broken image is not left behind as Exceed.png.
                 if (System.IO.File.Exists(imagePath))
                 {

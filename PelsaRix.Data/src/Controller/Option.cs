@@ -70,15 +70,15 @@ namespace PelsaRix.Data.Controller
                             entity.Id = t;
                     }
                     if (list.ContainsKey(KeyName))
-                        entity.Name = (list[KeyName]);
+                        entity.Name = list[KeyName];
                     if (list.ContainsKey(KeyFirstName))
-                        entity.FirstName = (list[KeyFirstName]);
+                        entity.FirstName = list[KeyFirstName];
                     if (list.ContainsKey(KeyLastName))
-                        entity.LastName = (list[KeyLastName]);
+                        entity.LastName = list[KeyLastName];
                     if (list.ContainsKey(KeyEmail))
-                        entity.Email = (list[KeyEmail]);
+                        entity.Email = list[KeyEmail];
                     if (list.ContainsKey(KeyLoginName))
-                        entity.LoginName = (list[KeyLoginName]);
+                        entity.LoginName = list[KeyLoginName];
                     if (list.ContainsKey(KeyPassword))
                         entity.Password = Unprotect(list[KeyPassword]);
                     if (list.ContainsKey(KeySubscriptionId))
@@ -357,10 +357,9 @@ namespace PelsaRix.Data.Controller
             if (_limit == null)
             {
                 TblUser info = await new Option().GetSettings();
-                LimitController lController = new LimitController();
-                List<LimitEntity> limits = await lController.Get();
-                var limitObj = limits.FirstOrDefault(c => c.SubscriptionId == info.SubscriptionId);
-                _limit = limitObj;
+                LimitController limitController = new LimitController();
+                List<LimitEntity> limits = await limitController.Get();
+                _limit = limits.FirstOrDefault(c => c.SubscriptionId == info.SubscriptionId);
 
             }
             return _limit;

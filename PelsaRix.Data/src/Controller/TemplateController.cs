@@ -63,7 +63,7 @@ namespace PelsaRix.Data.Controller
             }
             catch (Exception e)
             {
-                Log.Log.Error(e, $"VectorController.Get({categoryId})");
+                Log.Log.Error(e, $"TemplateController.Get({categoryId})");
             }
 
             return result;

@@ -59,7 +59,7 @@ namespace PelsaRix.Data.Controller
 
         public async Task SaveToDatabse(List<PluginEntity> entities)
         {
-            var parma = new List<DbEntity>();
+            var insertList = new List<DbEntity>();
             foreach (var entity in entities)
             {
                 var sqlEntity = new DbEntity();
@@ -68,14 +68,14 @@ namespace PelsaRix.Data.Controller
                 sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@Name", entity.Name));
                 sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@ImageUrl", entity.ImageUrl));
                 sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@FileName", entity.FileName));
-                parma.Add(sqlEntity);
+                insertList.Add(sqlEntity);
 
 
                 // Its old map rows go first, so a category dropped on the service is dropped here.
                 sqlEntity = new DbEntity();
                 sqlEntity.Sql = "DELETE FROM [tblVectorsMap] WHERE VectorId=@EntityId;";
                 sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@EntityId", entity.Id));
-                parma.Add(sqlEntity);
+                insertList.Add(sqlEntity);
 
                 foreach (var categoryId in entity.CategoryId.Split(','))
                 {
@@ -83,12 +83,12 @@ namespace PelsaRix.Data.Controller
                     sqlEntity.Sql = "INSERT or replace INTO [tblVectorsMap] (VectorId ,CategoryId) VALUES  (@EntityId,@CategoryId);";
                     sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@EntityId", entity.Id));
                     sqlEntity.Parameters.Add(new KeyValuePair<string, object>("@CategoryId", categoryId));
-                    parma.Add(sqlEntity);
+                    insertList.Add(sqlEntity);
                 }
             }
 
             var db = new DB();
-            await db.ExecuteTransaction(parma);
+            await db.ExecuteTransaction(insertList);
 
         }
 

@@ -16,8 +16,7 @@ namespace PelsaRix.Data.Controller
         {
             try
             {
-                string result = await API.Post("https://www.vendor.example/plugin/scripts/plugin_version.php", "VERSION_API_KEY", new List<KeyValuePair<string, string>>());
-                return result;
+                return await API.Post("https://www.vendor.example/plugin/scripts/plugin_version.php", "VERSION_API_KEY", new List<KeyValuePair<string, string>>());
             }
             catch (Exception e)
             {
