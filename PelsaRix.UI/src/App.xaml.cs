@@ -28,8 +28,7 @@ namespace PelsaRix.UI
                     var powerPointPath = GetPowerPointPath();
                     if (!string.IsNullOrEmpty(powerPointPath))
                     {
-                        var path1 = powerPointPath;
-                        System.Diagnostics.Process.Start(path1);
+                        System.Diagnostics.Process.Start(powerPointPath);
                     }
                 }
                 catch (Exception exception)
@@ -58,16 +57,14 @@ namespace PelsaRix.UI
                 RegistryKey officeFolder;
                 if (System.Environment.Is64BitOperatingSystem)
                 {
-                    var reg32Type = RegistryView.Registry64;
-                    var localMachine32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, reg32Type);
+                    var localMachine64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                     // Tries the native Office key first and falls back to the Wow6432Node key used
                     // by 32-bit installs on a 64-bit system.
-                    officeFolder = localMachine32.OpenSubKey(@"SOFTWARE\Microsoft\Office") ?? localMachine32.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Office");
+                    officeFolder = localMachine64.OpenSubKey(@"SOFTWARE\Microsoft\Office") ?? localMachine64.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Office");
                 }
                 else
                 {
-                    var reg32Type = RegistryView.Registry32;
-                    var localMachine32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, reg32Type);
+                    var localMachine32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                     officeFolder = localMachine32.OpenSubKey(@"SOFTWARE\Microsoft\Office");
                 }
 
@@ -81,8 +78,7 @@ namespace PelsaRix.UI
 
                 foreach (var folder in folders)
                 {
-                    var ss = folder + @"\PowerPoint\InstallRoot";
-                    var key = officeFolder.OpenSubKey(ss);
+                    var key = officeFolder.OpenSubKey(folder + @"\PowerPoint\InstallRoot");
                     if (key == null)
                         continue;
 
@@ -98,14 +94,12 @@ namespace PelsaRix.UI
                     var classesSubKey = Registry.ClassesRoot.OpenSubKey("PowerPoint.Application\\CLSID");
                     var clsid = classesSubKey?.GetValue("")?.ToString() ?? "";
 
-                    var exeLocation = Registry.ClassesRoot.OpenSubKey($"CLSID\\{clsid}\\Localserver32")?.GetValue("")?.ToString() ?? "";
-                    path = exeLocation;
+                    path = Registry.ClassesRoot.OpenSubKey($"CLSID\\{clsid}\\Localserver32")?.GetValue("")?.ToString() ?? "";
                     if (!string.IsNullOrEmpty(path))
                     {
                         // The command line may be quoted and carry switches, so everything after
                         // the first ".exe" is cut. The result is lower-cased.
-                        var po = path.ToLower().Replace(".exe", "@").Trim('"');
-                        path = po.Split('@')[0] + ".exe";
+                        path = path.ToLower().Replace(".exe", "@").Trim('"').Split('@')[0] + ".exe";
                     }
                 }
                 else

@@ -100,8 +100,7 @@ namespace PelsaRix.UI.Controls
                 }
 
                 //load category from local
-                var c = await cController.GetLocal("Icon");
-                var categories = c;
+                var categories = await cController.GetLocal("Icon");
 
                 var iconController = new IconController();
                  d = await dController.GetDate("Icon");
@@ -192,7 +191,7 @@ namespace PelsaRix.UI.Controls
 
                         var hasShapes = false;
 
-                        var selectedShapes = (IEnumerable<Shape>)null;
+                        IEnumerable<Shape> selectedShapes = null;
 
                         // Reading the selection can throw when nothing usable is selected. In that
                         // case the code falls through to inserting a centred icon.
@@ -212,7 +211,7 @@ namespace PelsaRix.UI.Controls
                                 }
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             //Do nothing
                         }
@@ -221,11 +220,10 @@ namespace PelsaRix.UI.Controls
                         {
                             foreach (var shape in selectedShapes)
                             {
-                                var sld = slide;
                                 // The new picture takes the old shape's position and size. Its
                                 // title and fill colours are copied before the old shape is
                                 // deleted.
-                                var pic = sld.Shapes.AddPicture(file,
+                                var pic = slide.Shapes.AddPicture(file,
                                     MsoTriState.msoFalse,
                                     MsoTriState.msoTrue,
                                     shape.Left,
@@ -257,8 +255,7 @@ namespace PelsaRix.UI.Controls
                             var w = sldWidth*0.5f - 125;
                             var h = sldHeight*0.5f - 125;
 
-                            var sld = slide;
-                            var pic = sld.Shapes.AddPicture(file,
+                            var pic = slide.Shapes.AddPicture(file,
                                 MsoTriState.msoFalse,
                                 MsoTriState.msoTrue,
                                 w,

@@ -81,19 +81,18 @@ namespace PelsaRix.UI.Controls
                     await cController.Get();
                     await dController.Save("Category");
                 }
-                List<CategoryEntity> c = await cController.GetLocal("Template");
-                List<CategoryEntity> categories = c;
-                TemplateController iconController=new TemplateController();
+                List<CategoryEntity> categories = await cController.GetLocal("Template");
+                TemplateController templateController=new TemplateController();
                 date = await dController.GetDate("Template");
                 
                 if (date == null|| DateTime.Now > date.Value.AddDays(1))
                 {
-                    await iconController.Get();
+                    await templateController.Get();
                     await dController.Save("Template");
                 }
                 // MainList has to be set before the next layout pass, because
                 // ListIcons_OnSizeChanged does nothing while it is null.
-                MainList = await iconController.GetLocal(null, 0);
+                MainList = await templateController.GetLocal(null, 0);
                 await Dispatcher.InvokeAsync(() =>
                 {
                     ComboCategory.ItemsSource = categories;
@@ -181,8 +180,8 @@ namespace PelsaRix.UI.Controls
             LoadingShow();
             try
             {
-                TemplateController iconController = new TemplateController();
-                MainList = await iconController.GetLocal(SearchText, CategoryId);
+                TemplateController templateController = new TemplateController();
+                MainList = await templateController.GetLocal(SearchText, CategoryId);
                 await CalculatePaging();
                 await LoadList();
             }
@@ -269,7 +268,7 @@ namespace PelsaRix.UI.Controls
             }
             catch (Exception ex)
             {
-                Log.Log.Error(ex, "ListIcons_MouseLeftButtonUp");
+                Log.Log.Error(ex, "BtnDownloadClient_OnMouseLeftButtonUp");
             }
             finally
             {
@@ -365,7 +364,7 @@ namespace PelsaRix.UI.Controls
             }
             catch (Exception ex)
             {
-                Log.Log.Error(ex, "ListIcons_MouseLeftButtonUp");
+                Log.Log.Error(ex, "BtnDownloadServer_OnMouseLeftButtonUp");
             }
             finally
             {
@@ -464,7 +463,7 @@ namespace PelsaRix.UI.Controls
                 double lineCount = height / itemSize;
                 // A list shorter than one item still shows one item a page.
                 PageItemCount = Math.Max(1, (int)lineCount);
-                PageCount = (int)Math.Ceiling((double)MainList.Count / (double)PageItemCount);
+                PageCount = (int)Math.Ceiling((double)MainList.Count / PageItemCount);
                 PageBtnPrev.IsEnabled = PageBtnFirst.IsEnabled = false;
                 // With only one page, or none, every paging button stays disabled.
                 PageBtnNext.IsEnabled = PageBtnLast.IsEnabled = PageCount > 1;

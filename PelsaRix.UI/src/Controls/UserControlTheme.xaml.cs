@@ -91,19 +91,18 @@ namespace PelsaRix.UI.Controls
                     await dController.Save("Category");
                 }
                 // The categories listed are the locally stored ones of the "Theme" kind.
-                var c = await cController.GetLocal("Theme");
-                var categories = c;
+                var categories = await cController.GetLocal("Theme");
                 
-                var iconController = new ThemeController();
+                var themeController = new ThemeController();
                 date = await dController.GetDate("Theme");
                 if (date == null || DateTime.Now > date.Value.AddDays(1))
                 {
-                   await iconController.Get();
+                   await themeController.Get();
                     await dController.Save("Theme");
                 }
                 // MainList must be set before the first size change can page it, because the
                 // size-changed handler does nothing while MainList is null.
-                MainList = await iconController.GetLocal();
+                MainList = await themeController.GetLocal();
 
                 await this.Dispatcher.InvokeAsync(() => {
                     ComboCategory.ItemsSource = categories;
@@ -276,9 +275,9 @@ namespace PelsaRix.UI.Controls
             LoadingShow();
             try
             {
-                var iconController = new ThemeController();
+                var themeController = new ThemeController();
                 // A search filters the local store only and does not trigger a remote refresh.
-                MainList = await iconController.GetLocal(SearchText, CategoryId);
+                MainList = await themeController.GetLocal(SearchText, CategoryId);
                 await CalculatePaging();
                 await LoadList();
             }

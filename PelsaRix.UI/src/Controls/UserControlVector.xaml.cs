@@ -88,20 +88,19 @@ namespace PelsaRix.UI.Controls
                     await dController.Save("Category");
                 }
 
-                var c = await cController.GetLocal("Vector");
-                var categories = c;
+                var categories = await cController.GetLocal("Vector");
 
-                VectorController iconController = new VectorController();
+                VectorController vectorController = new VectorController();
 
                 date = await dController.GetDate("Vector");
                 // The same one-day rule applies to the vector list, which has its own saved date.
                 if (date == null || (DateTime.Now > date.Value.AddDays(1)))
                 {
-                    await iconController.Get();
+                    await vectorController.Get();
                     await dController.Save("Vector");
                 }
 
-                MainList = await iconController.GetLocal();
+                MainList = await vectorController.GetLocal();
 
                 await Dispatcher.InvokeAsync(() =>
                 {
@@ -268,10 +267,10 @@ namespace PelsaRix.UI.Controls
             LoadingShow();
             try
             {
-                VectorController iconController = new VectorController();
+                VectorController vectorController = new VectorController();
                 // Every search reloads from local storage with both filters and resets to page one
                 // through CalculatePaging.
-                MainList = await iconController.GetLocal(SearchText, CategoryId);
+                MainList = await vectorController.GetLocal(SearchText, CategoryId);
                 await CalculatePaging();
                 await LoadList();
             }
@@ -394,7 +393,7 @@ namespace PelsaRix.UI.Controls
 
                 // The page count is rounded up so a partial last page still counts. For example,
                 // 23 items at 5 per page gives 5 pages.
-                PageCount = (int)Math.Ceiling(((double)MainList.Count / (double)PageItemCount));
+                PageCount = (int)Math.Ceiling(((double)MainList.Count / PageItemCount));
                 PageBtnPrev.IsEnabled = PageBtnFirst.IsEnabled = false;
                 // Next and Last start enabled only when there is more than one page. First and
                 // Prev always start disabled because paging restarts at index 0.

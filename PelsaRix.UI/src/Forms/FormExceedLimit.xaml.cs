@@ -45,8 +45,8 @@ namespace PelsaRix.UI.Forms
                 await lController.DownloadExceedImage(data.Image);
                 BtnUpdate.Tag = data.Url;
                 var imagePath = Option.BaseFolder + "Exceed.png";
-                var carBitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(imagePath, UriKind.Absolute));
-                MainImage.Source = carBitmap;
+                var bitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(imagePath, UriKind.Absolute));
+                MainImage.Source = bitmap;
                 var bc = new System.Windows.Media.BrushConverter();
                 // data.Color must be a string BrushConverter accepts, such as "#FF0000"; anything
                 // else throws.
@@ -58,8 +58,8 @@ namespace PelsaRix.UI.Forms
 
                 BtnUpdate.Tag = data.Url;
                 var imagePath = Option.BaseFolder + "Exceed.png";
-                var carBitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(imagePath, UriKind.Absolute));
-                MainImage.Source = carBitmap;
+                var bitmap = new System.Windows.Media.Imaging.BitmapImage(new Uri(imagePath, UriKind.Absolute));
+                MainImage.Source = bitmap;
                 var bc = new System.Windows.Media.BrushConverter();
                 BtnUpdate.Background = (System.Windows.Media.Brush)bc.ConvertFrom(data.Color);
             }

@@ -36,13 +36,13 @@ namespace PelsaRix.UI.Forms
                 string file = await controller.DownloadVersion(VersionNumber);
                 if (!File.Exists(file))
                     return;
-                string flder = file.Replace(".zip", "");
-                if (Directory.Exists(flder))
+                string folder = file.Replace(".zip", "");
+                if (Directory.Exists(folder))
                 {
-                    Directory.Delete(flder, true);
+                    Directory.Delete(folder, true);
                 }
-                ZipFile.ExtractToDirectory(file, flder);
-                Process.Start(Path.Combine(flder, $"Mellefen-Powerpoint-Plugin.{VersionNumber}.exe"));
+                ZipFile.ExtractToDirectory(file, folder);
+                Process.Start(Path.Combine(folder, $"Mellefen-Powerpoint-Plugin.{VersionNumber}.exe"));
             }
             catch (Exception ex)
             {

@@ -31,20 +31,13 @@ namespace PelsaRix.UI.Utilities
         {
             get
             {
-                try
-                {
-                    var aController = new EntityController();
-                    var patj = aController.DownloadImage(ImageUrl, EntityType).Result;
-                    // The loading flag is cleared only on success; if the download throws, the
-                    // indicator stays visible.
-                    ShowLaoding = Visibility.Collapsed;
-                    OnPropertyChanged(nameof(ShowLaoding));
-                    return patj;
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                var controller = new EntityController();
+                var path = controller.DownloadImage(ImageUrl, EntityType).Result;
+                // The loading flag is cleared only on success; if the download throws, the
+                // indicator stays visible.
+                ShowLaoding = Visibility.Collapsed;
+                OnPropertyChanged(nameof(ShowLaoding));
+                return path;
             }
         }
 
@@ -64,7 +57,7 @@ namespace PelsaRix.UI.Utilities
         }
     }
 
-    public class SlideDetails1
+    public class SlideDetails
     {
         public string item_id { get; set; }
 
