@@ -121,10 +121,10 @@ namespace PelsaRix.SetupCLass
                     }
                 }
 
-                string s = this.PluginFolder;
-                if (System.IO.Directory.Exists(s))
+                string folder = this.PluginFolder;
+                if (System.IO.Directory.Exists(folder))
                 {
-                    System.IO.Directory.Delete(s,true);
+                    System.IO.Directory.Delete(folder,true);
                 }
 
             }

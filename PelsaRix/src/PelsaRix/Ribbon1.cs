@@ -142,7 +142,7 @@ namespace PelsaRix
             }
             catch (Exception ex)
             {
-                Log.Log.Error(ex, "btnAccount_Click");
+                Log.Log.Error(ex, "BtnLogin_Click");
             }
         }
 
@@ -305,16 +305,16 @@ namespace PelsaRix
                 // close branches they end unchecked with Tag "0".
                 DisableButtons(btn);
                 var pane = Globals.ThisAddIn.GetCurrentSidePane(title);
-                if (pane.Control is SidePaneControls.MainSidePane tmp)
+                if (pane.Control is SidePaneControls.MainSidePane sidePane)
                 {
                     // The pane is reopened when it is hidden even if the Tag says "1", e.g. after
                     // the user closed it with its own close box. A null Tag counts as "0".
-                    if (tmp.Visible == false || (btn.Tag?.ToString() ?? "") == "0")
+                    if (sidePane.Visible == false || (btn.Tag?.ToString() ?? "") == "0")
                     {
                         // Other task panes are closed before the shared pane switches content, so
                         // only one add-in pane is shown at a time.
                         TaskPaneManager.CloseAll();
-                        tmp.SwitchControl(module);
+                        sidePane.SwitchControl(module);
                         btn.Tag = "1";
                         btn.Checked = true;
                         pane.Visible = true;
